@@ -149,10 +149,11 @@ namespace OpenHardwareMonitor.Hardware
                 if (line == null) return null;
                 long[] ticks = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)
                     .Skip(1).Take(8).Select(long.Parse).ToArray();
-                long idle = ticks.Skip(3).Take(2).Sum() - lastIdle, total = ticks.Sum() - lastTotal;
-                lastIdle += idle;
-                lastTotal += total;
-                return total > 0 ? 100f * (1 - (float)idle / total) : (float?)null;
+                long idle = ticks.Skip(3).Take(2).Sum(), total = ticks.Sum();
+                float? load = total > lastTotal ? 100f * (1 - (float)(idle - lastIdle) / (total - lastTotal)) : (float?)null;
+                lastIdle = idle;
+                lastTotal = total;
+                return load;
             });
             foreach (var hwmon in Hwmons().Where(h => h.Value == "coretemp" || h.Value == "k10temp" || h.Value == "cpu_thermal"))
                 foreach (string file in Sorted(Directory.GetFiles(hwmon.Key, "temp*_input")))
