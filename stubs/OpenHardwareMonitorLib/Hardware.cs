@@ -53,19 +53,19 @@ namespace OpenHardwareMonitor.Hardware
 
     class Hardware : IHardware
     {
-        public readonly List<Sensor> List = new List<Sensor>();
+        readonly List<Sensor> sensors = new List<Sensor>();
         public HardwareType HardwareType { get; set; }
-        public ISensor[] Sensors { get { return List.ToArray(); } }
+        public ISensor[] Sensors { get { return sensors.ToArray(); } }
         public IHardware[] SubHardware { get { return new IHardware[0]; } }
 
         public void Add(SensorType type, string name, Func<float?> read)
         {
-            List.Add(new Sensor { SensorType = type, Name = name, Read = read });
+            sensors.Add(new Sensor { SensorType = type, Name = name, Read = read });
         }
 
         public void Update()
         {
-            foreach (Sensor sensor in List)
+            foreach (Sensor sensor in sensors)
                 sensor.Value = sensor.Read();
         }
 
