@@ -46,6 +46,7 @@ namespace mycputemp
                             {
                                 // The first nonzero temperature on the first CPU wins; later cores
                                 // and packages are not read.
+                                pc.Close();
                                 return tmp;
                             }
                             cnt++;
@@ -55,6 +56,7 @@ namespace mycputemp
             }
             // Reached only when every temperature sensor read zero or none exists, so the result
             // is 0.
+            pc.Close();
             return (tmp);
         }
 
@@ -96,6 +98,7 @@ namespace mycputemp
                     }
                 }
             }
+            pc.Close();
             return (tmp);
         }
 
@@ -132,6 +135,7 @@ namespace mycputemp
                     }
                 }
             }
+            pc.Close();
             return (tmp);
         }
 
@@ -168,6 +172,7 @@ namespace mycputemp
                     }
             // Returns 0 when no GPU or no matching sensor is found, indistinguishable from a true
             // 0% load.
+            pc.Close();
             return (tmp);
         }
     }

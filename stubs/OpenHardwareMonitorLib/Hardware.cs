@@ -99,6 +99,12 @@ namespace OpenHardwareMonitor.Hardware
             if (gpu) AddGpus();
         }
 
+        public void Close()
+        {
+            hardware.Clear();
+            open = false;
+        }
+
         public void Accept(IVisitor visitor) { visitor.VisitComputer(this); }
 
         public void Traverse(IVisitor visitor)
