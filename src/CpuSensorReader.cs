@@ -1,6 +1,5 @@
 using OpenHardwareMonitor.Hardware;
 using System;
-using System.Net.NetworkInformation;
 using System.Runtime.InteropServices;
 
 namespace mycputemp
