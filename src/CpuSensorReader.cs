@@ -107,7 +107,7 @@ namespace mycputemp
         public int GetGPUTemp()
         {
             UpdateVisitor uVisitor = new UpdateVisitor();
-            OpenHardwareMonitor.Hardware.Computer pc = new OpenHardwareMonitor.Hardware.Computer();
+            Computer pc = new Computer();
             pc.Open();
             pc.CPUEnabled = true;//enable counters
             pc.GPUEnabled = true;
@@ -141,7 +141,7 @@ namespace mycputemp
         public int GetGPULoad()
         {
             UpdateVisitor uVisitor = new UpdateVisitor();
-            OpenHardwareMonitor.Hardware.Computer pc = new OpenHardwareMonitor.Hardware.Computer();
+            Computer pc = new Computer();
             pc.Open();
             pc.CPUEnabled = true;//enable counters
             pc.GPUEnabled = true;
