@@ -29,7 +29,7 @@ namespace mycputemp
             //For CPU check hardwareType == Hardware.CPU
             for (int i = 0; i < pc.Hardware.Length; i++)
             {
-              if (pc.Hardware[i].HardwareType == HardwareType.CPU)
+                if (pc.Hardware[i].HardwareType == HardwareType.CPU)
                 {
                     for (int j = 0; j < pc.Hardware[i].Sensors.Length; j++)
                     {
@@ -86,13 +86,10 @@ namespace mycputemp
 
                         if (pc.Hardware[i].Sensors[j].SensorType == SensorType.Load && pc.Hardware[i].Sensors[j].Name == "CPU Total")
                         {
-
-                            {
-                                // With several CPUs, the last matching sensor overwrites earlier
-                                // ones.
-                                tmp = Convert.ToInt32(pc.Hardware[i].Sensors[j].Value);
-                                cnt++;
-                            }
+                            // With several CPUs, the last matching sensor overwrites earlier
+                            // ones.
+                            tmp = Convert.ToInt32(pc.Hardware[i].Sensors[j].Value);
+                            cnt++;
                         }
                     }
                 }
@@ -125,12 +122,10 @@ namespace mycputemp
                         pc.Hardware[i].Sensors.ToString();
                         if (pc.Hardware[i].Sensors[j].SensorType == SensorType.Temperature && pc.Hardware[i].Sensors[j].Name == "GPU Core")
                         {
-                        {
                             // With two GPUs, the last adapter's core temperature is returned.
                             tmp = Convert.ToInt32(pc.Hardware[i].Sensors[j].Value);
                             cnt++;
                         }
-                    }
                     }
                 }
             }
@@ -161,14 +156,12 @@ namespace mycputemp
                         // type.
                         if (pc.Hardware[i].Sensors[j].SensorType == SensorType.Load && pc.Hardware[i].Sensors[j].Name == "GPU Core")
                         {
-                        {
                             tmp = Convert.ToInt32(pc.Hardware[i].Sensors[j].Value);
                             cnt++;
                         }
                     }
-                            }
-                        }
-                    }
+                }
+            }
             // Returns 0 when no GPU or no matching sensor is found, indistinguishable from a true
             // 0% load.
             pc.Close();
